@@ -17,7 +17,7 @@ namespace GeneratorLib
     {
       Vez vez = new Vez(zadani);
       // Floor 1 is kept apart in tmp and only appended after all upper floors.
-      UmisteniKostky[] tmp = new UmisteniKostky[1];
+      UmisteniKostky[] tmp = new UmisteniKostky[0];
       int patro = 1;
       List<UmisteniKostky> buffer = new List<UmisteniKostky>();
 
@@ -77,8 +77,8 @@ namespace GeneratorLib
 
       buffer.AddRange(tmp);
       vez.Kostky = buffer;
-      // Here patro is the floor that failed to finish, so it is one past the last completed floor.
-      vez.Vyska = patro;
+      // Here patro is the floor that failed to finish; the one below it is the last completed floor.
+      vez.Vyska = patro - 1;
       return vez;
     }
 
