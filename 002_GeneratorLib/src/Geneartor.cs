@@ -104,15 +104,16 @@ namespace GeneratorLib
             Kostka kostka = RKostka(v); // prazdne misto
             if (VejdeSe(obsahPatra, kostka, x, y))
             {
-              // This continue does not increase id, so a rejected neighbour costs no attempt.
-              if (b && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) continue;
+              if (b && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) { id++; continue; }
               kostky.Add(new UmisteniKostky()
               {
                 Patro = patro,
                 X = x,
                 Y = y,
                 Barva = kostka.Barva,
-                Rozmery = $"{kostka.X}X{kostka.Y}"
+                Rozmery = $"{kostka.X}X{kostka.Y}",
+                VelikostX = kostka.X,
+                VelikostY = kostka.Y
               });
               PridejKostku(ref obsahPatra, kostka, x, y);
               // Compares by reference; kostka is the same object drawn from the set, so this finds
@@ -151,14 +152,16 @@ namespace GeneratorLib
             Kostka kostka = RKostka(v); // prazdne misto
             if (VejdeSe(obsahPatra, kostka, x, y))
             {
-              if (b && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) continue;
+              if (b && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) { id++; continue; }
               kostky.Add(new UmisteniKostky()
               {
                 Patro = patro,
                 X = x,
                 Y = y,
                 Barva = kostka.Barva,
-                Rozmery = $"{kostka.X}X{kostka.Y}"
+                Rozmery = $"{kostka.X}X{kostka.Y}",
+                VelikostX = kostka.X,
+                VelikostY = kostka.Y
               });
               PridejKostku(ref obsahPatra, kostka, x, y);
               v.Zadani.Kostky.First(kos => kos == kostka).Pocet--;
@@ -175,9 +178,15 @@ namespace GeneratorLib
       return kostky.ToArray();
     }
 
+    /// <summary>
+    /// True when a brick of the same colour placed on this floor shares a side with k at px,py;
+    /// touching at a corner only is no neighbour.
+    /// </summary>
     public static bool MaSpatnehoSouseda(Kostka k, List<UmisteniKostky> umisteni, Vez v, int px, int py, int patro)
     {
-      return false;
+      return umisteni.Any(u => u.Barva == k.Barva &&
+        ((u.X + u.VelikostX == px || px + k.X == u.X) && u.Y < py + k.Y && py < u.Y + u.VelikostY ||
+         (u.Y + u.VelikostY == py || py + k.Y == u.Y) && u.X < px + k.X && px < u.X + u.VelikostX));
     }
 
     /// <summary>
