@@ -197,7 +197,8 @@ namespace GeneratorLib
       var kostky = v.Zadani.Kostky.Where(k => k.Pocet > 0).ToArray();
       // Postav treats this as the end of building.
       if (kostky.Length == 0) throw new ArgumentNullException("Nejsou kostky");
-      return kostky[Random.Next(0, kostky.Length)];
+      // Random is not thread-safe and every task thread draws from it.
+      lock (Random) return kostky[Random.Next(0, kostky.Length)];
     }
 
     /// <summary>

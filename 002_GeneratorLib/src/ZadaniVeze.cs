@@ -21,9 +21,13 @@ namespace GeneratorLib
     {
       Cesta = cesta;
       // Lines are cached per path for the life of the process, so later changes to the file are
-      // not seen.
-      string[] lines = Geneartor.ReadBuffer.ContainsKey(cesta) ? Geneartor.ReadBuffer[cesta] : File.ReadAllLines(cesta);
-      if (!Geneartor.ReadBuffer.ContainsKey(cesta)) Geneartor.ReadBuffer[cesta] = lines;
+      // not seen. Every task thread uses the cache, so it is read and filled under one lock.
+      string[] lines;
+      lock (Geneartor.ReadBuffer)
+      {
+        lines = Geneartor.ReadBuffer.ContainsKey(cesta) ? Geneartor.ReadBuffer[cesta] : File.ReadAllLines(cesta);
+        if (!Geneartor.ReadBuffer.ContainsKey(cesta)) Geneartor.ReadBuffer[cesta] = lines;
+      }
       string first = lines.First(); // X Y Typ
       var split = first.Split(' ');
       string[] splitter = split.Where(s => !string.IsNullOrWhiteSpace(s)).ToArray();
