@@ -16,8 +16,8 @@ namespace GeneratorLib
     public static Vez Postav(ZadaniVeze zadani)
     {
       Vez vez = new Vez(zadani);
-      // Floor 1 is kept apart in tmp and only appended after all upper floors.
-      UmisteniKostky[] tmp = new UmisteniKostky[0];
+      // Floor 1 is kept apart and only appended after all upper floors.
+      UmisteniKostky[] prvniPatro = new UmisteniKostky[0];
       int patro = 1;
       List<UmisteniKostky> buffer = new List<UmisteniKostky>();
 
@@ -29,42 +29,42 @@ namespace GeneratorLib
             switch (zadani.Typ)
             {
               case "D":
-                tmp = PostavPatroPlne(vez, patro);
+                prvniPatro = PostavPatroPlne(vez, patro);
                 break;
               case "DB":
-                tmp = PostavPatroPlne(vez, patro, true);
+                prvniPatro = PostavPatroPlne(vez, patro, true);
                 break;
               case "P":
-                tmp = PostavPatroPlne(vez, patro);
+                prvniPatro = PostavPatroPlne(vez, patro);
                 break;
               case "PB":
-                tmp = PostavPatroPlne(vez, patro, true);
+                prvniPatro = PostavPatroPlne(vez, patro, true);
                 break;
               default:
                 throw new ArgumentOutOfRangeException();
             }
           else
           {
-            UmisteniKostky[] temp;
+            UmisteniKostky[] kostkyPatra;
             switch (zadani.Typ)
             {
               case "D":
-                temp = PostavPatroDute(vez, patro);
+                kostkyPatra = PostavPatroDute(vez, patro);
                 break;
               case "DB":
-                temp = PostavPatroDute(vez, patro, true);
+                kostkyPatra = PostavPatroDute(vez, patro, true);
                 break;
               case "P":
-                temp = PostavPatroPlne(vez, patro);
+                kostkyPatra = PostavPatroPlne(vez, patro);
                 break;
               case "PB":
-                temp = PostavPatroPlne(vez, patro, true);
+                kostkyPatra = PostavPatroPlne(vez, patro, true);
                 break;
               default:
                 throw new ArgumentOutOfRangeException();
             }
 
-            buffer.AddRange(temp);
+            buffer.AddRange(kostkyPatra);
           }
 
           patro++;
@@ -75,7 +75,7 @@ namespace GeneratorLib
         }
       }
 
-      buffer.AddRange(tmp);
+      buffer.AddRange(prvniPatro);
       vez.Kostky = buffer;
       // Here patro is the floor that failed to finish; the one below it is the last completed floor.
       vez.Vyska = patro - 1;
@@ -86,7 +86,7 @@ namespace GeneratorLib
     /// Fills only the border cells. Each brick is anchored at its lowest x,y corner and spans X by
     /// Y cells.
     /// </summary>
-    public static UmisteniKostky[] PostavPatroDute(Vez v, int patro, bool b = false)
+    public static UmisteniKostky[] PostavPatroDute(Vez v, int patro, bool hlidatBarvy = false)
     {
       List<UmisteniKostky> kostky = new List<UmisteniKostky>();
 
@@ -98,13 +98,13 @@ namespace GeneratorLib
           // Interior cells are skipped, so a hollow floor is a ring.
           if (y != 0 && y != obsahPatra.GetLength(1) - 1 && x != 0 && x != obsahPatra.GetLength(0) - 1) continue;
           if (obsahPatra[x, y]) continue;
-          int id = 0;
-          while (id < 100)
+          int pokus = 0;
+          while (pokus < 100)
           {
             Kostka kostka = RKostka(v); // prazdne misto
             if (VejdeSe(obsahPatra, kostka, x, y))
             {
-              if (b && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) { id++; continue; }
+              if (hlidatBarvy && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) { pokus++; continue; }
               kostky.Add(new UmisteniKostky()
               {
                 Patro = patro,
@@ -122,11 +122,11 @@ namespace GeneratorLib
               break;
             }
 
-            id++;
+            pokus++;
           }
 
           // Reaching 100 means no fitting brick was drawn for this cell; this ends the tower.
-          if (id == 100) throw new ArgumentNullException();
+          if (pokus == 100) throw new ArgumentNullException();
         }
       }
 
@@ -136,7 +136,7 @@ namespace GeneratorLib
     /// <summary>
     /// Covers every cell of the X by Y floor, scanning x outer and y inner.
     /// </summary>
-    public static UmisteniKostky[] PostavPatroPlne(Vez v, int patro, bool b = false)
+    public static UmisteniKostky[] PostavPatroPlne(Vez v, int patro, bool hlidatBarvy = false)
     {
       List<UmisteniKostky> kostky = new List<UmisteniKostky>();
 
@@ -146,13 +146,13 @@ namespace GeneratorLib
         for (int y = 0; y < obsahPatra.GetLength(1); y++) // y
         {
           if (obsahPatra[x, y]) continue;
-          int id = 0;
-          while (id < 100)
+          int pokus = 0;
+          while (pokus < 100)
           {
             Kostka kostka = RKostka(v); // prazdne misto
             if (VejdeSe(obsahPatra, kostka, x, y))
             {
-              if (b && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) { id++; continue; }
+              if (hlidatBarvy && MaSpatnehoSouseda(kostka, kostky, v, x, y, patro)) { pokus++; continue; }
               kostky.Add(new UmisteniKostky()
               {
                 Patro = patro,
@@ -168,10 +168,10 @@ namespace GeneratorLib
               break;
             }
 
-            id++;
+            pokus++;
           }
 
-          if (id == 100) throw new ArgumentNullException();
+          if (pokus == 100) throw new ArgumentNullException();
         }
       }
 
