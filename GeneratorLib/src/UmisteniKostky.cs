@@ -15,9 +15,9 @@ namespace GeneratorLib
     /// <summary>
     /// Expects "floor x y colour AxB"; the size is upper-cased, so "2x4" also parses.
     /// </summary>
-    public UmisteniKostky(string stuff)
+    public UmisteniKostky(string input)
     {
-      string[] splitKostky = stuff
+      string[] splitKostky = input
           .Split(' ')
           .Where(s => !string.IsNullOrWhiteSpace(s))
           .ToArray();
@@ -27,9 +27,9 @@ namespace GeneratorLib
       Y = int.Parse(splitKostky[2]);
       Barva = splitKostky[3];
       Rozmery = splitKostky[4];
-      string[] VelikostX2 = Rozmery.ToUpper().Split('X');
-      VelikostX = int.Parse(VelikostX2[0]);
-      VelikostY = int.Parse(VelikostX2[1]);
+      string[] velikostSplit = Rozmery.ToUpper().Split('X');
+      VelikostX = int.Parse(velikostSplit[0]);
+      VelikostY = int.Parse(velikostSplit[1]);
     }
 
     public override string ToString()
