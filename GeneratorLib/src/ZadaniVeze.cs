@@ -29,8 +29,7 @@ namespace GeneratorLib
         if (!Geneartor.ReadBuffer.ContainsKey(cesta)) Geneartor.ReadBuffer[cesta] = lines;
       }
       string first = lines.First(); // X Y Typ
-      var split = first.Split(' ');
-      string[] splitter = split.Where(s => !string.IsNullOrWhiteSpace(s)).ToArray();
+      string[] splitter = first.Split(' ').Where(s => !string.IsNullOrWhiteSpace(s)).ToArray();
       X = int.Parse(splitter[0]);
       Y = int.Parse(splitter[1]);
       Typ = splitter[2];
